@@ -1,0 +1,7 @@
+public class Chunk_FirstPlayTutorial : Chunk
+{
+	public override Chunk_FirstPlayTutorial FirstPlayTutorialAccessor
+	{
+		get { return this; }
+	}
+}

@@ -1,0 +1,5 @@
+public class SaveData
+{
+	public bool seenFirstWheelTutorial;
+	public Stat depthStat = new Stat();
+}
