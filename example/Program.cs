@@ -63,9 +63,9 @@ static class Program
 		Console.WriteLine("  tutorial active {0}; player after the headstart at {1}; revive in process {2}", LM.inst.tutorialActive, player.transform.position, Panel_CardRevive.inst.reviveInProcess);
 
 		var column = chunk.chunkBounds.min.x + 0.5f + (int)(chunk.chunkBounds.size.x / 2);
-		Console.WriteLine("5. Cave-in rock over x {0}, the player under the chunk", column);
+		Console.WriteLine("5. Wide cave-in rock over x {0}, the player under the chunk", column);
 		player.transform.position = new Vector3(column, chunk.GetBottomOfChunk().y - 3f, 0f);
-		var rock = Scene.BuildRock(new Vector3(column, -69f, 0f), false, true);
+		var rock = Scene.BuildRock(new Vector3(column, -69f, 0f), true, true);
 		rock.Initialise();
 		Console.WriteLine("  tiles warned: " + chunk.spawnedTiles.Count(t => t.incomingCaveIn == rock));
 		var frames = 0;
