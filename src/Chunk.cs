@@ -127,7 +127,7 @@ public class Chunk : PooledObject
 
 		for (var i = 0; i < spawnedTiles.Count; i++)
 		{
-			if (spawnedTiles [i].tileType == TileType.DestructibleNormal || spawnedTiles [i].tileType == TileType.DestructibleTough)
+			if (spawnedTiles [i] != null && (spawnedTiles [i].tileType == TileType.DestructibleNormal || spawnedTiles [i].tileType == TileType.DestructibleTough))
 			{
 				spawnedTiles [i].currentThemeIndex = TM.inst.currentIndex;
 				((Tile_Destructible)spawnedTiles [i]).ChangeThemeMesh ();
@@ -197,6 +197,11 @@ public class Chunk : PooledObject
 					if (FirstPlayTutorialAccessor == null && spawn % 10 == 0)
 						yield return null;
 				}
+				else
+				{
+					// A skipped tile keeps its slot, so spawnedTiles indices still match tileData.
+					spawnedTiles.Add (null);
+				}
 			}
 		}
 	}
@@ -264,11 +269,14 @@ public class Chunk : PooledObject
 
 		var rootDataLength = rootChunk.tileData.Length;
 
-		// Root tiles come first in spawnedTiles, so for i1 below rootDataLength the baked
-		// neighbourIndices of the same index apply.
+		// Root tiles come first in spawnedTiles, skipped ones as null, so for i1 below
+		// rootDataLength the baked neighbourIndices of the same index apply.
 		for (int i1 = 0; i1 < spawnedTilesCount; i1++)
 		{
 			fFillWorker_t1 = spawnedTiles [i1];
+
+			if (fFillWorker_t1 == null)
+				continue;
 
 			fFillWorker_n1 = null;
 
@@ -291,7 +299,7 @@ public class Chunk : PooledObject
 
 							// A link is kept only to an active neighbour with the same type and
 							// material.
-							if (fFillWorker_n1.tileType != fFillWorker_t1.tileType || !fFillWorker_n1.gameObject.activeInHierarchy || fFillWorker_n1._renderer.sharedMaterial != fFillWorker_t1._renderer.sharedMaterial)
+							if (fFillWorker_n1 == null || fFillWorker_n1.tileType != fFillWorker_t1.tileType || !fFillWorker_n1.gameObject.activeInHierarchy || fFillWorker_n1._renderer.sharedMaterial != fFillWorker_t1._renderer.sharedMaterial)
 							{
 								fFillWorker_t1.neighbours [n] = null;
 							}

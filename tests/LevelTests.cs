@@ -65,8 +65,13 @@ public class LevelTests
 		Scene.Build();
 		LM.inst.practiceMode = true;
 
-		Assert.Equal(new[] { 0, 0, 0, 1 }, Enumerable.Range(0, 4).Select(order => Load(Scene.BuildChunk("x", Normal), order).spawnedTiles.Count));
+		Assert.Equal(new[] { 0, 0, 0, 1 }, Enumerable.Range(0, 4).Select(order => Load(Scene.BuildChunk("x", Normal), order).spawnedTiles.Count(tile => tile != null)));
 		Assert.Equal(new[] { TileType.DestructibleMedium }, Types(Load(Scene.BuildChunk(".", Normal, "m", "t"), 1)));
+
+		var chunk = Load(Scene.BuildChunk("xn\nnn", Normal));
+		Scene.Run(chunk, chunk.FloodFillTiles());
+		var t = chunk.spawnedTiles;
+		Assert.Equal(new[] { null, null, null, null, null, t[3], t[2], null }, t[1].neighbours);
 	}
 
 	[Fact]
@@ -189,6 +194,14 @@ public class LevelTests
 		Assert.Same(Digger_Player.PrimaryPlayer, miner.killer);
 		Assert.Equal(KillReason.CaveIn, miner.killReason);
 		Assert.Equal(1, Digger_Player.PrimaryPlayer.miscellaneousEvents[10]);
+
+		rock = Scene.BuildRock(new Vector3(5f, 1f, 0f), false, true);
+		rock.Initialise();
+		while (rock.gameObject.activeSelf)
+		{
+			Engine.Frame();
+		}
+		Assert.Equal(2, Digger_Player.PrimaryPlayer.miscellaneousEvents[10]);
 	}
 
 	[Fact]
