@@ -285,7 +285,7 @@ public class Chunk : PooledObject
 			{
 				for (var n = 0; n < neighborLength; n++)
 				{
-					bool flag = false;
+					bool usedBakedLinks = false;
 
 					if(i1 < rootDataLength && fFillWorker_t1.tileType != TileType.InvincibleVisible)
 					{
@@ -312,10 +312,10 @@ public class Chunk : PooledObject
 						}
 
 
-						flag = true;
+						usedBakedLinks = true;
 					}
 
-					if(flag)
+					if(usedBakedLinks)
 					{
 						// Baked root tiles skip raycasting, except in the top row for upward
 						// directions 0 to 2, which may reach the chunk above.
