@@ -251,9 +251,7 @@ public class Chunk : PooledObject
 		// visuals are refreshed after the loop.
 		tileJoins.Clear ();
 
-		Vector3 top = GetTopOfChunk ();
-
-		float topOfChunk = top.y;
+		float topOfChunk = GetTopOfChunk ().y;
 
 		Tile hitTile = null;
 		bool hit = false;
@@ -371,7 +369,7 @@ public class Chunk : PooledObject
 									tileJoins.Add(hitTile);
 								}
 							}
-							else if (i1 >= rootChunk.tileData.Length)
+							else if (i1 >= rootDataLength)
 							{
 								if (n < 4)
 								{
@@ -524,9 +522,7 @@ public class Chunk : PooledObject
 
 	public int GetIndexOfNeighbour(int tileIndex, int index, ChunkRotationType rotType)
 	{
-		var goodIndex = TransposeIndex(index, rotType);
-
-		return rootChunk.tileData[tileIndex].neighbourIndices[goodIndex];
+		return rootChunk.tileData[tileIndex].neighbourIndices[TransposeIndex(index, rotType)];
 	}
 
 	/// <summary>
