@@ -4,7 +4,7 @@ public class BackgroundTile : PooledObject
 {
 	public Renderer _renderer;
 
-	// One a theme.
+	// One for each theme, by TM.inst.currentIndex.
 	public Material[] themeMaterials;
 
 	public void SetTheme()
